@@ -296,7 +296,7 @@ public class BombManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Hands out the first IDLE bomb of the type, or null when every bomb of that type has been
+	/// Hands out the first unplaced (DEACTIVATED) bomb of the type, or null when every bomb of that type has been
 	/// used.
 	/// </summary>
 	public Bomb getBomb(BombType type){
@@ -304,7 +304,7 @@ public class BombManager : MonoBehaviour {
 		int i = 0, j = m_bombList.Count;
 		for(; i < j; i++){
 			if(m_bombList[i].m_bombType == type){
-				if(m_bombList[i].m_bomb.getState() == Bomb.BombState.IDLE){
+				if(m_bombList[i].m_bomb.getState() == Bomb.BombState.DEACTIVATED){
 					bomb = m_bombList[i].m_bomb;
 					break;
 				}

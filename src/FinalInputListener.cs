@@ -64,8 +64,8 @@ public class FinalInputListener : MonoBehaviour
             }
         }
 
-        // Clicks go to the GUI only while the level is in the PLAY state.
-        if(m_levelSystem.getState() == LevelSystem.State.PLAY)
+        // Clicks go to the GUI only while no scene load is in progress (INACTION).
+        if(m_levelSystem.getState() == LevelSystem.State.INACTION)
         {
             m_guiManager.injectClick(positionClick, clickDown, clickUp);
         }

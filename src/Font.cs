@@ -132,8 +132,8 @@ public class Font : MonoBehaviour
 						case "Char":
 							// Attributes must be numeric text; the ascii value is used as the
 							// dictionary key for getFrame and getKerning.
-							UInt16 ascii = Convert.ToUInt16(reader.GetAttribute("ascii"));
-							int frameNumber = Convert.ToInt32(reader.GetAttribute("frameNumber"));
+							UInt16 ascii = System.Convert.ToUInt16(reader.GetAttribute("ascii"));
+							int frameNumber = System.Convert.ToInt32(reader.GetAttribute("frameNumber"));
 
 							string tempKerning = reader.GetAttribute("kerning");
 							float kerning = 0.0f;
@@ -141,7 +141,7 @@ public class Font : MonoBehaviour
 							// empty string, so it goes to Convert, which yields 0 for null.
 							if(tempKerning != string.Empty)
 							{
-								kerning = (float) Convert.ToDouble(tempKerning);
+								kerning = (float) System.Convert.ToDouble(tempKerning);
 							}
 							//------------
 

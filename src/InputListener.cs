@@ -240,8 +240,8 @@ public class InputListener : MonoBehaviour
             LevelSystem.getInstance().clearHighScoreCurrentLevel();
         }
 
-        // If game was started, make next code.
-        if (m_levelSystem.getState() == LevelSystem.State.MAIN_GAME)
+        // Clicks go to the GUI only while no scene load is in progress (INACTION).
+        if (m_levelSystem.getState() == LevelSystem.State.INACTION)
         {
             m_guiManager.injectClick(
                 positionClick,
@@ -329,8 +329,8 @@ public class InputListener : MonoBehaviour
                 bool enableRestart = true;
 
                 // A restart from the in-game button only proceeds once the state listener is back
-                // to NORMAL; the menu restart goes ahead in any state.
-                if (m_restartInGame && m_stateListener.getState() != StateListener.State.NORMAL)
+                // to PLAY; the menu restart goes ahead in any state.
+                if (m_restartInGame && m_stateListener.getState() != StateListener.State.PLAY)
                 {
                     enableRestart = false;
                 }
@@ -497,10 +497,10 @@ public class InputListener : MonoBehaviour
                         break;
                     case ButtonType.RESTART:
                         // The restart is accepted from the "restart_menu" element in any state,
-                        // and from other restart buttons only in NORMAL state. "but_restart" marks
-                        // a restart made during play, which later waits for NORMAL before
+                        // and from other restart buttons only in PLAY state. "but_restart" marks
+                        // a restart made during play, which later waits for PLAY before
                         // reloading.
-                        if (element.m_name == "restart_menu" || m_stateListener.getState() == StateListener.State.NORMAL)
+                        if (element.m_name == "restart_menu" || m_stateListener.getState() == StateListener.State.PLAY)
                         {
                             SaveSystem.getInstance().m_levelRestarted = true;
                             if (element.m_name == "but_restart")

@@ -50,6 +50,8 @@ public class LevelSystem : MonoBehaviour
 		public int	m_levelComplete;
 		public string m_bundleName;
     }
+	// Values of LevelInfo.m_levelComplete.
+	public enum LevelType { LOCKED = 0, COMPLETE = 1 }
 	
 	/// <summary>
 	/// m_index is the pack's position in m_bundleLevels. nextLevel and getNextLevelInfo rely on
@@ -286,7 +288,7 @@ public class LevelSystem : MonoBehaviour
 	                        string levelNameNum = Utils.getLeftToChar(levelName,"_");
 	                        // Convert.ToInt32 throws if the extracted part of the name is not
 	                        // numeric.
-	                        int levelIndex = Convert.ToInt32(levelNameNum);
+	                        int levelIndex = System.Convert.ToInt32(levelNameNum);
 							LevelInfo levelInfo;
 							levelInfo = null;
 	                        if (j == levelIndex)

@@ -83,9 +83,9 @@ public class LocationInputListener : MonoBehaviour {
 				break;
 		}		
 		
-		// Clicks and state updates run only while LevelSystem is in SELECT_LEVEL, so input is
+		// Clicks and state updates run only while LevelSystem is in INACTION, so input is
 		// ignored during loads.
-		if(m_levelSystem.getState() == LevelSystem.State.SELECT_LEVEL)
+		if(m_levelSystem.getState() == LevelSystem.State.INACTION)
 		{
 			m_guiManager.injectClick( positionClick, clickDown, clickUp );
 			updateMenu();		

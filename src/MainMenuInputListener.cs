@@ -136,10 +136,10 @@ public class MainMenuInputListener : MonoBehaviour
 			
 			
 			// Clicks are swallowed during the logo and the credits fade-out, and whenever the
-			// level system is not showing the location menu.
+			// level system is loading a scene.
 			if (m_state != State.CREDITS_INFO_TO_MAIN_MENU && 
 				m_state != State.SCREEN_LOGO && 
-				m_levelSystem.getState() == LevelSystem.State.LOCATION_MENU)
+				m_levelSystem.getState() == LevelSystem.State.INACTION)
 				m_guiManager.injectClick(positionClick, clickDown, clickUp);
 			
 			

@@ -163,9 +163,9 @@ public class SaveSystem : MonoBehaviour
 
 		string[] words = decode.Split(';');
 
-		levelInfo.m_highScore = Convert.ToInt32(words[0]);
-		levelInfo.m_starCount = Convert.ToInt32(words[1]);
-		levelInfo.m_levelComplete = Convert.ToInt32(words[2]);
+		levelInfo.m_highScore = System.Convert.ToInt32(words[0]);
+		levelInfo.m_starCount = System.Convert.ToInt32(words[1]);
+		levelInfo.m_levelComplete = System.Convert.ToInt32(words[2]);
     }
     public void restoreAchievements()
 	{

@@ -273,7 +273,7 @@ public class ScoreSystem : MonoBehaviour {
                     m_guiAchievement.gameObject.SampleAnimation(m_achievBoarsAnimHide.clip, m_achievBoarsAnimHide.time);
                 }
             } else {
-                m_guiAchievement.activate();
+                m_guiAchievement.activate(true);
                 this.setNumAchieventOnBoard(m_achiveQueue[m_achiveQueue.Count-1].m_numAchiev);
                 m_showAchievBoard = true;
                 m_timeShowAchievBoard = Time.realtimeSinceStartup;

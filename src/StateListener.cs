@@ -216,8 +216,8 @@ public class StateListener : MonoBehaviour
 						{
 							
 							// The finish screen never opens over the pause menu; the timer
-							// restarts until the pause menu is scaled to zero.
-							if (m_guiMenuPause.getScaleState() == GuiElement.ScaleState.SCALED_0 && 
+							// restarts until the pause menu's scale animation has ended.
+							if (m_guiMenuPause.getScaleState() == GuiElement.ScaleState.UNACTIVE && 
 								m_state == State.PLAY)
 							{
 								InputListener.LoadType loadType = InputListener.getInstance().getLoadState();
