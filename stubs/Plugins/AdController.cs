@@ -1,5 +1,5 @@
 // Stand-in for the game's ad service wrapper (full-screen and banner ads): one instance in the paid
-// and free editions alike; it keeps every call in `calls` and prints it. No ad is shown.
+// and free editions alike; it keeps every call in `calls` and prints it (once while it repeats). No ad is shown.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -16,7 +16,8 @@ public class AdController {
     public void ShowAdFullscreen() { call("ShowAdFullscreen()"); }
 
     private void call(string text) {
+        // A call repeated every frame prints once.
+        if (calls.Count == 0 || calls[calls.Count - 1] != text) Debug.Log("AdController." + text);
         calls.Add(text);
-        Debug.Log("AdController." + text);
     }
 }

@@ -104,7 +104,12 @@ namespace UnityEngine
             }
         }
 
-        public static void Pause(bool paused) { Broadcast("OnApplicationPause", paused); }
+        /// <summary>The app goes to the background (true) or comes back; as the mobile players do, the prefs are written when it goes.</summary>
+        public static void Pause(bool paused)
+        {
+            Broadcast("OnApplicationPause", paused);
+            if (paused) PlayerPrefs.Save();
+        }
 
         public static void Quit()
         {

@@ -45,6 +45,8 @@ namespace UnityEngine
             get { return m_parent; }
             set
             {
+                // As Unity does, a parent that would close a loop (the object itself or one of its children) is refused.
+                for (Transform t = value; t != null; t = t.m_parent) if (t == this) return;
                 Vector3 pos = position, scale = lossyScale;
                 Quaternion rot = rotation;
                 if (m_parent != null) m_parent.m_children.Remove(this);
