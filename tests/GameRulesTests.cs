@@ -58,4 +58,31 @@ public class GameRulesTests : GameTest
         Assert.True(effect.m_audioSource.isPlaying);
         Assert.Equal(0.25f, effect.m_audioSource.volume);
     }
+
+    [Fact]
+    public void LevelSystemBuildsPacksWithRunningNumbersAndRestoresEachRecord()
+    {
+        SaveSystem save = new GameObject("save").AddComponent<SaveSystem>();
+        save.saveLevel("village_level_01", new LevelSystem.LevelInfo { m_highScore = 900, m_starCount = 2, m_levelComplete = 1 });
+        save.saveLevel("village_level_02", new LevelSystem.LevelInfo { m_levelComplete = 1 });
+        save.saveLevel("forest_level_01", new LevelSystem.LevelInfo { m_levelComplete = 1 });
+        Object.Destroy(save.gameObject);
+        Frames(1);
+
+        Program.Register(false);
+        Engine.LoadScene(Persistent.Menu);
+        Frames(1);
+
+        var packs = LevelSystem.getInstance().m_bundleLevels;
+        Assert.Equal(new[] { "village", "city", "forest" }, packs.ConvertAll(p => p.m_name).ToArray());
+        LevelSystem.LevelInfo first = packs[0].m_levels[0], second = packs[0].m_levels[1], city = packs[1].m_levels[0];
+        Assert.Equal(new object[] { "village_level_01", 1, 900, 2, 1 }, new object[] { first.m_name, first.m_count, first.m_highScore, first.m_starCount, first.m_levelComplete });
+        Assert.Equal(1, second.m_levelComplete);
+        Assert.Equal(0, packs[0].m_levels[2].m_levelComplete);
+        Assert.Equal(packs[0].m_levels.Count + 1, city.m_count);
+        Assert.Equal(new[] { true, false, true }, packs.ConvertAll(p => p.m_isOpened).ToArray());
+        // An open pack marks the last level of the pack before it as done.
+        Assert.Equal(1, packs[1].m_levels[packs[1].m_levels.Count - 1].m_levelComplete);
+        Assert.Equal(0, city.m_levelComplete);
+    }
 }
