@@ -162,7 +162,7 @@ public static class Gui
             GuiElement e = r.GetComponent<GuiElement>();
             Button b = r.GetComponent<Button>();
             TextArea t = r.GetComponent<TextArea>();
-            string what = e != null ? e.m_name : r.name;
+            string what = e != null && !string.IsNullOrEmpty(e.m_name) ? e.m_name : r.name;
             if (b != null) what += b.m_isSlider ? "  slider " + b.m_type + " " + F(b.m_sliderValue) : "  button " + b.m_type;
             if (t != null) what += "  \"" + t.m_text + "\"";
             if (alpha < 1) what += "  alpha " + F(alpha);
@@ -171,6 +171,19 @@ public static class Gui
         seen.Sort((a, b) => a.Key.y != b.Key.y ? b.Key.y.CompareTo(a.Key.y) : a.Key.x.CompareTo(b.Key.x));
         foreach (KeyValuePair<Vector3, string> s in seen)
             w.WriteLine("  at " + Math.Round(s.Key.x) + "," + Math.Round(s.Key.y) + "  " + s.Value);
+        // In a level: the bombs in stock by type, the current one, the bombs placed, the blocks and the result so far.
+        BombManager bombs = BombManager.getInstance();
+        if (bombs != null)
+        {
+            string stock = "";
+            foreach (BombType t in new BombType[] { BombType.DYNAMITE, BombType.BOMB, BombType.POWDER }) stock += " " + t + " " + bombs.getCount(t) + ",";
+            int placed = 0;
+            for (int i = 0; i < bombs.getBombCount(); i++) if (bombs.getBomb(i).isActivated()) placed++;
+            w.WriteLine("  bombs in stock:" + stock + " current " + bombs.m_currentBombType + "; placed " + placed);
+            int destroyed = LevelScene.Blocks.FindAll(b => !b.gameObject.active || b.m_isFullDestruction).Count;
+            w.WriteLine("  blocks: " + (LevelScene.Blocks.Count - destroyed) + " standing, " + destroyed + " destroyed; destruction "
+                + DestructionSystem.getInstance().getRoundPercent() + "%; score " + ScoreSystem.getInstance().m_score);
+        }
         SoundManager sound = SoundManager.getInstance();
         if (sound == null) return;
         string playing = "";

@@ -14,25 +14,31 @@ public static class Program
     {
         Persistent.Build(free);
         Engine.RegisterScene(Persistent.Menu, MenuScene.Build);
+        Engine.RegisterScene(Persistent.Location, LocationScene.Build);
+        LevelScene.Register();
     }
 
     public static int Main(string[] args)
     {
         bool free = false;
         string prefs = "game.prefs";
+        string first = Persistent.Menu;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--free") free = true;
             else if (args[i] == "--android") s_touch = true;
             else if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
-            else { Console.Error.WriteLine("usage: Example [--free] [--android] [--prefs FILE] < commands"); return 2; }
+            else if (args[i] == "--level" && i + 1 < args.Length) first = args[++i];
+            else { Console.Error.WriteLine("usage: Example [--free] [--android] [--prefs FILE] [--level NAME] < commands"); return 2; }
         }
         Engine.SetScreen(1024, 768);
         Engine.SetPlatform(s_touch ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer);
         Engine.SetPrefsFile(prefs);
+        // The mouse rests in the middle of the screen, away from the edges that scroll a level.
+        Engine.SetMouse(new Vector3(512, 384, 0), false, false);
         Register(free);
-        // The first scene loads and runs its first frame.
-        Run(() => { Engine.LoadScene(Persistent.Menu); Engine.Step(); });
+        // The first scene (the main menu, or a level as the editor starts one) loads and runs its first frame.
+        Run(() => { Engine.LoadScene(first); Engine.Step(); });
 
         string line;
         while ((line = Console.ReadLine()) != null)

@@ -157,7 +157,7 @@ public class BlockFragment : MonoBehaviour
         int count = 0;
         for (int i = 0; i < m_block.m_fragList.Count; i++) 
         {
-            if (m_block.m_fragList[i] != gameObject)
+            if (m_block.m_fragList[i] != this)
             {
                 BlockFragment f = m_block.m_fragList[i].GetComponent<BlockFragment>();
                 if (!f.collider.enabled && !((Renderer)f.GetComponent<Renderer>()).enabled)

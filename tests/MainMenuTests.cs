@@ -177,7 +177,7 @@ public class MainMenuTests : GameTest
         Program.Command("click 512 422");
         Assert.Equal(LevelSystem.State.LOAD_LOCATION_MENU, LevelSystem.getInstance().getState());
         Assert.Contains("text_loading  \"Loading...\"", Shown());
-        InvalidOperationException e = Assert.Throws<InvalidOperationException>(() => Frames(20));
-        Assert.Contains("'location'", e.Message);
+        Frames(20);
+        Assert.Equal(Persistent.Location, Application.loadedLevelName);
     }
 }
