@@ -22,14 +22,15 @@ public static class Program
     {
         bool free = false;
         string prefs = "game.prefs";
-        string first = Persistent.Menu;
+        string first = Persistent.Menu, capture = null;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--free") free = true;
             else if (args[i] == "--android") s_touch = true;
             else if (args[i] == "--prefs" && i + 1 < args.Length) prefs = args[++i];
             else if (args[i] == "--level" && i + 1 < args.Length) first = args[++i];
-            else { Console.Error.WriteLine("usage: Example [--free] [--android] [--prefs FILE] [--level NAME] < commands"); return 2; }
+            else if (args[i] == "--capture" && i + 1 < args.Length) capture = args[++i];
+            else { Console.Error.WriteLine("usage: Example [--free] [--android] [--prefs FILE] [--level NAME] [--capture PATH] < commands"); return 2; }
         }
         Engine.SetScreen(1024, 768);
         Engine.SetPlatform(s_touch ? RuntimePlatform.Android : RuntimePlatform.WindowsPlayer);
@@ -39,6 +40,14 @@ public static class Program
         Register(free);
         // The first scene (the main menu, or a level as the editor starts one) loads and runs its first frame.
         Run(() => { Engine.LoadScene(first); Engine.Step(); });
+        if (capture != null)
+        {
+            // The developer's screenshot object, its box ticked: it saves PATH.png on the next frame.
+            ScreenCapture shot = new GameObject("screen_capture").AddComponent<ScreenCapture>();
+            shot.path = capture;
+            shot.name = "";
+            shot.Capture = true;
+        }
 
         string line;
         while ((line = Console.ReadLine()) != null)
