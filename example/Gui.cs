@@ -85,6 +85,7 @@ public static class Gui
     {
         Button b = Image(name, parent, x, y, z, w, h).gameObject.AddComponent<Button>();
         b.m_type = type;
+        b.m_soundEnabled = true;
         return b;
     }
 
@@ -138,7 +139,7 @@ public static class Gui
     /// <summary>Prints the scene, what is on the screen (top to bottom) and what is heard.</summary>
     public static void Show(TextWriter w)
     {
-        w.WriteLine("scene " + Application.loadedLevelName + ", " + F(Time.timeSinceLevelLoad) + " s");
+        w.WriteLine("scene " + Application.loadedLevelName + ", " + F(Time.timeSinceLevelLoad) + " s" + (Time.timeScale != 1 ? ", time scale " + Time.timeScale.ToString(CultureInfo.InvariantCulture) : ""));
         Camera cam = Camera.main;
         List<Renderer> shown = new List<Renderer>();
         // What lies behind an opaque picture that covers the whole screen (the logo, the black screen) is hidden.
@@ -164,8 +165,9 @@ public static class Gui
             TextArea t = r.GetComponent<TextArea>();
             string what = e != null && !string.IsNullOrEmpty(e.m_name) ? e.m_name : r.name;
             if (b != null) what += b.m_isSlider ? "  slider " + b.m_type + " " + F(b.m_sliderValue) : "  button " + b.m_type;
-            if (t != null) what += "  \"" + t.m_text + "\"";
+            if (t != null) what += "  \"" + t.m_text + "\"" + (Glyphs(r) != t.m_text ? " shows \"" + Glyphs(r) + "\"" : "");
             if (alpha < 1) what += "  alpha " + F(alpha);
+            if (e != null && e.getScaleState() != GuiElement.ScaleState.UNACTIVE) what += "  scale " + F(e.transform.localScale.x);
             seen.Add(new KeyValuePair<Vector3, string>(p, what));
         }
         seen.Sort((a, b) => a.Key.y != b.Key.y ? b.Key.y.CompareTo(a.Key.y) : a.Key.x.CompareTo(b.Key.x));
@@ -189,6 +191,7 @@ public static class Gui
         string playing = "";
         foreach (AudioSource a in (AudioSource[])Object.FindObjectsOfType(typeof(AudioSource)))
             if (a.isPlaying) playing += ", playing " + a.clip.name + " at " + F(a.volume);
+            else if (a.time > 0) playing += ", paused " + a.clip.name + " at " + F(a.volume);
         w.WriteLine("  sound: music volume " + F(sound.getMusicVolume()) + ", effects volume " + F(sound.getSoundVolume()) + playing);
     }
 
@@ -201,6 +204,18 @@ public static class Gui
             if (pair.Key.Contains("_level_")) value += "  (" + Utils.FromBase64String(value) + ": high score;stars;open;0)";
             w.WriteLine("  " + pair.Key + " = " + value);
         }
+    }
+
+    /// <summary>The text a text area's mesh shows, read back from its glyphs: a caption may show more than m_text keeps.</summary>
+    public static string Glyphs(Renderer r)
+    {
+        Font font = FontManager.getInstance().getDefaultFont();
+        Vector2[] uv = r.GetComponent<MeshFilter>().sharedMesh.uv;
+        string text = "";
+        for (int i = 0; i + 5 < uv.Length; i += 6)
+            for (char c = ' '; c <= '~'; c++)
+                if (font.getFrame(c) >= 0 && font.getCoords(font.getFrame(c))[0] == uv[i]) { text += c; break; }
+        return text;
     }
 
     static float Alpha(Renderer r) { return r.sharedMaterial != null ? r.sharedMaterial.color.a : 1; }

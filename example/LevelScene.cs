@@ -2,11 +2,11 @@
 // ("<pack>_level_NN"): the level managers on the scripts object, the in-game GUI (score, the
 // destruction gauge, the bomb menu, BOOM and PAUSE, the pause menu, the finish window), the blocks
 // of the layout for the level number, the bombs in stock and the bonus box; and the assets that
-// levels share (bombs, broken meshes, pop-ups, the frame of the current bomb button, pack music),
+// levels share (bombs, broken meshes, pop-ups, the frame of the current bomb button),
 // built once. Blocks stand at z 0 and the GUI at z -10 and nearer, between them and the camera.
 // Screen pixels (1024x768): BOOM 922,77; PAUSE 963,707; the bomb buttons of the types in stock at
-// x 952, about 77 px apart around y 384, from the bottom bomb, dynamite, powder; in the pause menu
-// resume 512,410, restart 512,333, seasons 512,256; in the finish window seasons 384,230, restart
+// x 952, about 77 px apart around y 384, from the bottom bomb, dynamite, powder; restart 901,707;
+// in the pause menu resume 512,410, restart 512,333, seasons 512,256, pause option 640,486, music knob 512,179, sound knob 512,128 (each slides 64 px either way); in the finish window seasons 384,230, restart
 // 512,230 (579,230 when the level failed), next 640,230.
 using System.Collections.Generic;
 using UnityEngine;
@@ -45,12 +45,8 @@ public static class LevelScene
         s_menu = Engine.MakePrefab(BombMenu);
         s_icon = Engine.MakePrefab(() => { GameObject go = new GameObject("bonus_bomb"); go.layer = 2; Gui.Quad(go, 1.5f, 1.5f); return go; });
 
-        // The persistent managers' part for levels: the music of each pack, and the current level
-        // found from the scene's name when the game starts in a level.
-        GameObject music = Engine.MakePrefab(() => { GameObject go = new GameObject("level_music"); go.AddComponent<AudioSource>().clip = new AudioClip("level_music", 60); return go; });
-        SoundManager sound = Persistent.Prefab.GetComponent<SoundManager>();
-        sound.m_bundleLevelNames = Persistent.Packs;
-        sound.m_musicPrefabsForBundles = new GameObject[] { music, music, music };
+        // The persistent managers' part for levels: the current level found from the scene's name
+        // when the game starts in a level.
         LevelSystem levels = Persistent.Prefab.GetComponent<LevelSystem>();
         levels.m_isAutoDetermineLevel = true;
         for (int p = 0; p < Persistent.Packs.Length; p++)
@@ -81,7 +77,9 @@ public static class LevelScene
         StateListener state = scripts.AddComponent<StateListener>();
         state.m_guiElementMenu = "menu_pause";
         state.m_guiElementLevelFinish = "level_finish";
-        state.m_guiElementMove = new string[] { "but_boom", "but_pause", "bomb_buttons" };
+        state.m_guiElementMove = new string[] { "but_boom", "but_pause", "but_restart", "bomb_buttons" };
+        // A full-screen ad when the level opens after another scene (the free edition only).
+        scripts.AddComponent<ShowAdFullScreen>();
         BombManager bombs = scripts.AddComponent<BombManager>();
         bombs.m_bombPrefabs = new List<GameObject>(s_bombs);
         bombs.m_layerMask = new LayerMask { value = 1 };
@@ -90,14 +88,7 @@ public static class LevelScene
         scripts.AddComponent<BombListener>();
         scripts.AddComponent<BlockListener>();
         scripts.AddComponent<AddScoreShow>();
-        BackgroundLayerManager back = scripts.AddComponent<BackgroundLayerManager>();
-        back.m_backgroundTags = new string[0];
-        back.m_backgroundDeltaSpeed = back.m_backgroundDeltaSize = back.m_backgroundMove = new Vector3[0];
-        // The tutorial is not part of these levels: the briefing is there (the scripts ask it) but off.
-        scripts.AddComponent<Briefing>().enabled = false;
-        GameObject background = new GameObject("background");
-        background.tag = "BackgroundMain";
-        background.transform.position = new Vector3(0, 0, 20);
+        LevelExtras.Build(scripts, level);
         Camera cam = Camera.main;
         Animation shake = cam.gameObject.AddComponent<Animation>();
         CameraController camera = cam.GetComponent<CameraController>();
@@ -109,7 +100,7 @@ public static class LevelScene
 
         // The blocks of the layout, centred on x 0 on the ground at y 0.
         Blocks.Clear();
-        string[] rows = Layouts[(level + Layouts.Length - 1) % Layouts.Length].Split('/');
+        string[] rows = (Achievements.Layout(name) ?? Layouts[(level + Layouts.Length - 1) % Layouts.Length]).Split('/');
         for (int r = 0; r < rows.Length; r++)
             for (int c = 0; c < rows[r].Length; c++)
             {
@@ -118,8 +109,9 @@ public static class LevelScene
                 else if (rows[r][c] != '.') Blocks.Add(Block(Kinds.IndexOf(rows[r][c]), at));
             }
 
-        // The bombs in stock: dynamite on every level, a bomb from level 2, powder from level 3.
-        int[] stock = { level >= 2 ? 1 : 0, level % 2 == 1 ? 2 : 1, level >= 3 ? 1 : 0 };
+        // The bombs in stock: dynamite on every level, powder from level 2, a bomb from level 3 (as the
+        // briefing brings them).
+        int[] stock = { level >= 3 ? 1 : 0, level % 2 == 1 ? 2 : 1, level >= 2 ? 1 : 0 };
         for (int t = 0; t < Types.Length; t++)
             for (int i = 0; i < stock[t]; i++)
                 ((GameObject)Object.Instantiate(s_bombs[t])).name = s_bombs[t].name;
@@ -144,6 +136,7 @@ public static class LevelScene
 
         Gui.Move(Gui.Button("but_boom", null, ButtonType.BOOM, 0.9f, 0.1f, -10, 4, 2.5f), 0, -10);
         Gui.Move(Gui.Button("but_pause", null, ButtonType.PAUSE, 0.94f, 0.92f, -10, 2, 2), 0, 10);
+        Gui.Move(Gui.Button("but_restart", null, ButtonType.RESTART, 0.88f, 0.92f, -10, 2, 2), 0, 10);
 
         GuiElement no = Gui.Image("no_create_bomb", null, 0.5f, 0.5f, -10, 1.5f, 1.5f);
         no.m_isCreateCollider = false;
@@ -159,6 +152,8 @@ public static class LevelScene
         Animation anim = board.gameObject.AddComponent<Animation>();
         anim.AddClip(new AnimationClip("show", 0.5f), "show");
         anim.AddClip(new AnimationClip("hide", 0.5f), "hide");
+        // ScoreSystem moves the two clips' time and samples them itself, so the component is off.
+        anim.enabled = false;
         Sound(board.gameObject, "achievement", 1);
         Gui.Text("text_achiev", board, "achievement", -2, 0, -0.1f);
         Gui.Text("text_num_achiev", board, "", 4, 0, -0.1f);
@@ -173,13 +168,24 @@ public static class LevelScene
         Gui.Button("but_resume", pause, ButtonType.PLAY, 0, 1, -0.1f, 6, 2);
         Gui.Button("restart_menu", pause, ButtonType.RESTART, 0, -2, -0.1f, 6, 2);
         Gui.Button("but_menu_seasons", pause, ButtonType.SELECT_SEASON, 0, -5, -0.1f, 6, 2);
+        // The pause option toggles its sign (child 0), which starts off.
+        Button option = Gui.Button("but_pause_option", pause, ButtonType.PAUSE_OPTION, 5, 4, -0.1f, 2, 2);
+        option.m_indexChildCheckableSign = 0;
+        GameObject sign = new GameObject("sign_option");
+        sign.transform.parent = option.transform;
+        sign.transform.localPosition = new Vector3(0, 0, -0.1f);
+        Gui.Quad(sign, 1, 1);
+        sign.SetActive(false);
+        // The volumes, as in the main menu's options, under the buttons.
+        Gui.Slider("sbut_music", Gui.Image("volume_music", pause, 0, -8, -0.1f, 6, 0.8f), ButtonType.MUSIC_VOLUME, 2.5f);
+        Gui.Slider("sbut_sound", Gui.Image("volume_sound", pause, 0, -10, -0.1f, 6, 0.8f), ButtonType.SOUND_VOLUME, 2.5f);
 
         GuiElement finish = Gui.Image("level_finish", null, 0.5f, 0.5f, -12, 22, 18);
         finish.m_startVisibled = false;
         finish.m_elementType = GuiElementType.LEVEL_FINISH;
         UpdateWindowComplete window = finish.gameObject.AddComponent<UpdateWindowComplete>();
         window.m_guiAnimElmNewHeightScoreName = "new_high_score";
-        window.m_timeFinalSoundCompleted = window.m_timeFinalSoundFailed = 1;
+        window.m_timeFinalSoundCompleted = window.m_timeFinalSoundFailed = 2.5f;
         Sound(finish.gameObject, "star", 0.5f);
         Sound(finish.gameObject, "completed", 3);
         Sound(finish.gameObject, "failed", 3);

@@ -27,6 +27,7 @@ public static class MenuScene
         Gui.Move(Gui.Button("but_twitter", null, ButtonType.SHARE_TWITTER, 0.12f, 0.08f, 0, 2, 2), 0, -30);
         Gui.Move(Gui.Button("but_vk", null, ButtonType.SHARE_VK, 0.18f, 0.08f, 0, 2, 2), 0, -30);
         Gui.Move(Gui.Button("but_back", null, ButtonType.BACK, 0.08f, 0.92f, -2, 4, 2), -10, 0);
+        Achievements.MenuButtons(menu);
 
         // The options panel waits off screen to the right; MainMenuInputListener fades between its
         // two sets: the options (title, volumes, reset) and the reset question.

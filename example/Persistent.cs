@@ -1,6 +1,6 @@
 // The host's part: the assets that scenes share, as the project would hold them: the persistent
 // prefab that Initialiser spawns (the managers that live across scenes), the fade screen that
-// GuiManager adds once and keeps, the button click and the menu music.
+// GuiManager adds once and keeps, the button click, the music of the menus and of each pack.
 using UnityEngine;
 
 public static class Persistent
@@ -10,11 +10,13 @@ public static class Persistent
     public static readonly string[] Packs = { "village", "city", "forest" };
 
     public static GameObject Prefab, FadePrefab, ClickPrefab, MenuMusicPrefab;
+    public static GameObject[] PackMusicPrefabs;
 
     public static void Build(bool free)
     {
         ClickPrefab = Engine.MakePrefab(() => Sound("snd_button", 0.2f));
         MenuMusicPrefab = Engine.MakePrefab(() => Sound("menu_music", 60));
+        PackMusicPrefabs = System.Array.ConvertAll(Packs, p => Engine.MakePrefab(() => Sound(p + "_music", 60)));
         FadePrefab = Engine.MakePrefab(FadeScreen);
         Prefab = Engine.MakePrefab(() => Managers(free));
     }
@@ -61,8 +63,8 @@ public static class Persistent
         levels.m_locationLevelName = Location;
         levels.m_finishLevelName = Finish;
         levels.m_finishLevelNameFree = FinishFree;
-        levels.m_pathBundleFolder = "";
-        levels.m_pathBundleFolderForFree = "";
+        levels.m_pathBundleFolder = "bundles/";
+        levels.m_pathBundleFolderForFree = "bundles_free/";
         levels.m_bundleLevelNames = Packs;
         levels.m_firstBundleName = Packs[0];
         levels.m_delayLoadNoLevel = 1;
@@ -73,17 +75,22 @@ public static class Persistent
         // Names are made for 0..count-1 and levels start at 1: 6 levels a pack, 3 in the free edition.
         levels.fullLevelCount = new int[] { 7, 7, 7 };
         levels.freeLevelCount = new int[] { 4, 4, 4 };
-        levels.createPrafabs = new GameObject[0];
+        // The extra object LevelSystem creates in the free edition: the ad service's (a placeholder).
+        levels.createPrafabs = new GameObject[] { Engine.MakePrefab(() => new GameObject("ad_service")) };
         levels.m_prevLevelName = "";
 
         go.AddComponent<SaveSystem>();
 
         SoundManager sound = go.AddComponent<SoundManager>();
         sound.m_speedOnVolume = 1;
-        sound.m_levelNames = new string[] { Menu };
-        sound.m_musicPrefabsForLevel = new GameObject[] { MenuMusicPrefab };
-        sound.m_bundleLevelNames = new string[0];
-        sound.m_musicPrefabsForBundles = new GameObject[0];
+        // The menus share one music, each pack has its own. Under the finish jingle the music
+        // quiets to a fifth in 0.4 s, and comes back in 0.8 s.
+        sound.m_speedReductionVolume = 2;
+        sound.m_speedIncreaseVolume = 1;
+        sound.m_levelNames = new string[] { Menu, Location };
+        sound.m_musicPrefabsForLevel = new GameObject[] { MenuMusicPrefab, MenuMusicPrefab };
+        sound.m_bundleLevelNames = Packs;
+        sound.m_musicPrefabsForBundles = PackMusicPrefabs;
 
         LanguageManager language = go.AddComponent<LanguageManager>();
         language.m_pathFiles = new string[] { "xml/language_english_tag" };

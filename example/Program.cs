@@ -16,6 +16,7 @@ public static class Program
         Engine.RegisterScene(Persistent.Menu, MenuScene.Build);
         Engine.RegisterScene(Persistent.Location, LocationScene.Build);
         LevelScene.Register();
+        FinishScene.Register();
     }
 
     public static int Main(string[] args)
@@ -102,8 +103,18 @@ public static class Program
             case "key":
                 KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), w[1], true);
                 Engine.SetKey(key, true, true);
-                Engine.Step();
+                for (int i = w.Length > 2 ? (int)N(w[2]) : 1; i > 0; i--) Engine.Step();
                 Engine.SetKey(key, false, false);
+                break;
+            case "mouse":
+                Engine.SetMouse(P(w, 1), false, false);
+                Engine.Step();
+                break;
+            case "pinch":
+                LevelExtras.Pinch(P(w, 1), N(w[3]), N(w[4]));
+                break;
+            case "camera":
+                LevelExtras.Show(Engine.Out);
                 break;
             case "scroll":
                 Engine.SetScroll(N(w[1]));

@@ -174,7 +174,7 @@ public class InputListener : MonoBehaviour
                 m_cameraController.m_cameraDeltaSpeed = 5.0f;
                 m_cameraController.m_cameraDeltaSpeedStop = 1.0f;
                 m_cameraController.m_cameraMoveSpeedBack = 0.07f;
-                m_cameraController.m_smoothCameraMoveDelta = 300.0f;
+                m_cameraController.m_smoothCameraMoveDelta = 5.0f; // 300 a second: smoothMove applies it each frame, at 60 a second
                 break;
             case RuntimePlatform.IPhonePlayer:
             case RuntimePlatform.Android:

@@ -9,8 +9,18 @@ public class LevelTests : GameTest
     {
         Program.Register(false);
         Engine.SetMouse(new Vector3(512, 384, 0), false, false);
+        // A player past the tutorial.
+        PlayerPrefs.SetInt("numBriefingComplete", 3);
         Engine.LoadScene(level);
         Frames(30);
+        CloseCard();
+    }
+
+    /// <summary>Levels 1 to 3 open with the card of the bomb they bring; a tap on it closes it.</summary>
+    static void CloseCard()
+    {
+        if (StateListener.getInstance().getState() == StateListener.State.MEET_BOMB)
+            Do((Application.platform == RuntimePlatform.Android ? "tap" : "click") + " 512 384", 30);
     }
 
     static void Do(string line, int frames)
@@ -200,6 +210,7 @@ public class LevelTests : GameTest
         // Next level: the bombs go off far from the blocks, the level fails and nothing is saved.
         Do("click 640 230", 60);
         Assert.Equal("village_level_02", Application.loadedLevelName);
+        CloseCard();
         Do("click 150 650", 30);
         Do("click 874 650", 30);
         Do("click 922 77", 500);

@@ -1,6 +1,6 @@
 // Stand-in for the Google Play Games plugin for Unity (the older version with string event names):
-// connect() signs in at once and raises the connection events; achievements, scores and the UI
-// calls are kept in public lists and printed. No network, no canned data.
+// connect() signs in on the next frame and raises the connection events; achievements, scores and
+// the UI calls are kept in public lists and printed. No network, no canned data.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -57,13 +57,27 @@ public class GooglePlayConnectionResult {
 public class GooglePlayConnection : SA_Singleton<GooglePlayConnection> {
     public static GPConnectionState state = GPConnectionState.STATE_DISCONNECTED;
 
+    /// <summary>The answer comes on the next frame, as the plugin's comes later from the service.</summary>
     public void connect() {
+        GameObject answer = new GameObject("google_play_connect");
+        Object.DontDestroyOnLoad(answer);
+        answer.AddComponent<GooglePlayConnectionAnswer>();
+    }
+
+    internal void answer() {
         Debug.Log("GooglePlay: signed in");
         state = GPConnectionState.STATE_CONNECTED;
         GooglePlayConnectionResult result = new GooglePlayConnectionResult();
         result.code = GP_ConnectionResultCode.SUCCESS;
         dispatch("connection_result_received", result);
         dispatch("player_connected");
+    }
+}
+
+class GooglePlayConnectionAnswer : MonoBehaviour {
+    void Update() {
+        GooglePlayConnection.instance.answer();
+        Destroy(gameObject);
     }
 }
 
