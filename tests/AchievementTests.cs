@@ -39,8 +39,6 @@ public class AchievementTests : GameTest, IDisposable
         Frames(30);
     }
 
-    static void Do(string line, int frames) { Program.Command(line); Frames(frames); }
-
     static void Boom(int frames, params string[] clicks)
     {
         foreach (string p in clicks) Do("click " + p, 20);

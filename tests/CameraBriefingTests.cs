@@ -12,25 +12,12 @@ public class CameraBriefingTests : GameTest
         Engine.LoadScene(level);
     }
 
-    static void Do(string line, int frames)
-    {
-        Program.Command(line);
-        Frames(frames);
-    }
-
     static Camera Cam { get { return Camera.main; } }
     static Vector3 Pivot { get { return Cam.transform.parent.position; } }
     static Vector3 ViewMin { get { return Cam.ScreenToWorldPoint(Vector3.zero); } }
     static Vector3 ViewMax { get { return Cam.ScreenToWorldPoint(new Vector3(1024, 768, 0)); } }
     static CameraController Controller { get { return CameraController.getInstance(); } }
     static Briefing Brief { get { return Briefing.getInstance(); } }
-
-    static string Shown()
-    {
-        StringWriter w = new StringWriter();
-        Gui.Show(w);
-        return w.ToString();
-    }
 
     /// <summary>One finger from a to b in ten moves, then lifted.</summary>
     static void Drag(Vector2 a, Vector2 b)

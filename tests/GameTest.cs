@@ -28,4 +28,19 @@ public abstract class GameTest : IDisposable
     {
         for (int i = 0; i < count; i++) Engine.Step();
     }
+
+    /// <summary>One of the example's input commands, then more frames.</summary>
+    protected static void Do(string line, int frames)
+    {
+        Program.Command(line);
+        Frames(frames);
+    }
+
+    /// <summary>What the example's `show` prints: what the player sees.</summary>
+    protected static string Shown()
+    {
+        StringWriter w = new StringWriter();
+        Gui.Show(w);
+        return w.ToString();
+    }
 }

@@ -23,19 +23,6 @@ public class LevelTests : GameTest
             Do((Application.platform == RuntimePlatform.Android ? "tap" : "click") + " 512 384", 30);
     }
 
-    static void Do(string line, int frames)
-    {
-        Program.Command(line);
-        Frames(frames);
-    }
-
-    static string Shown()
-    {
-        StringWriter w = new StringWriter();
-        Gui.Show(w);
-        return w.ToString();
-    }
-
     static Vector3 Screen(Component c) { return Camera.main.WorldToScreenPoint(c.transform.position); }
 
     static void Click(Component c, int frames)

@@ -12,19 +12,6 @@ public class LocationTests : GameTest
         Frames(20);
     }
 
-    static void Do(string line, int frames)
-    {
-        Program.Command(line);
-        Frames(frames);
-    }
-
-    static string Shown()
-    {
-        StringWriter w = new StringWriter();
-        Gui.Show(w);
-        return w.ToString();
-    }
-
     static void Record(string level, string value) { PlayerPrefs.SetString(level, Utils.ToBase64String(value)); }
 
     static GameObject Lock(string pack) { return Utils.getChildByName(GuiManager.getInstance().getElement(pack).gameObject, "lock"); }

@@ -13,20 +13,6 @@ public class MainMenuTests : GameTest
         Frames(1);
     }
 
-    /// <summary>What `show` prints: what the player sees.</summary>
-    static string Shown()
-    {
-        StringWriter w = new StringWriter();
-        Gui.Show(w);
-        return w.ToString();
-    }
-
-    static void Do(string line, int frames)
-    {
-        Program.Command(line);
-        Frames(frames);
-    }
-
     static Button Slider(string name) { return GuiManager.getInstance().getElement(name).m_buttonComponent; }
 
     [Fact]

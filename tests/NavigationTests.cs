@@ -13,19 +13,6 @@ public class NavigationTests : GameTest
         Frames(30);
     }
 
-    static void Do(string line, int frames)
-    {
-        Program.Command(line);
-        Frames(frames);
-    }
-
-    static string Shown()
-    {
-        StringWriter w = new StringWriter();
-        Gui.Show(w);
-        return w.ToString();
-    }
-
     static GuiElement Element(string name) { return GuiManager.getInstance().getElement(name); }
 
     static void Until(System.Func<bool> done)

@@ -7,11 +7,6 @@ using Xunit;
 /// the volume sliders, the effects through SoundSource, the music under the finish jingle.</summary>
 public class SoundTests : GameTest
 {
-    static void Do(string line, int frames)
-    {
-        Program.Command(line);
-        Frames(frames);
-    }
 
     /// <summary>The sound line of `show`.</summary>
     static string Heard()
