@@ -220,5 +220,6 @@ public static class Gui
 
     static float Alpha(Renderer r) { return r.sharedMaterial != null ? r.sharedMaterial.color.a : 1; }
 
-    static string F(float f) { return f.ToString("0.00", CultureInfo.InvariantCulture); }
+    /// <summary>A number as the printers show it: two decimals.</summary>
+    public static string F(float f) { return f.ToString("0.00", CultureInfo.InvariantCulture); }
 }

@@ -6,7 +6,6 @@
 // Screen pixels at the start of levels 1 and 2 (camera size 15, 25.6 px a world unit): the card
 // covers 282..742 x 282..486; tutorial step 0 takes a bomb above the metal of level 1 (x 435..589,
 // y 512..614), step 3 the powder beside the upper glass of level 2 (x 333..448, y 456..538).
-using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -99,26 +98,24 @@ public static class LevelExtras
         string shake = "";
         foreach (AnimationClip clip in new[] { c.m_lowShake, c.m_middleShake })
             if (clip != null && cam.animation.isPlaying && cam.animation[clip.name].enabled) shake = ", shaking " + clip.name;
-        w.WriteLine("  camera at " + P(cam.transform.position) + ", size " + F(cam.orthographicSize) + " (" + F(CameraController.m_minSize) + " to " + F(CameraController.m_maxSize)
+        w.WriteLine("  camera at " + P(cam.transform.position) + ", size " + Gui.F(cam.orthographicSize) + " (" + Gui.F(CameraController.m_minSize) + " to " + Gui.F(CameraController.m_maxSize)
             + "), view " + P(cam.ScreenToWorldPoint(Vector3.zero)) + " to " + P(cam.ScreenToWorldPoint(new Vector3(cam.pixelWidth, cam.pixelHeight, 0)))
             + ", limits " + P(min) + " to " + P(max) + shake);
         string layers = "";
         foreach (string tag in new[] { "BackgroundMain", "BackgroundFar", "BackgroundNear" })
             foreach (GameObject go in GameObject.FindGameObjectsWithTag(tag))
-                layers += ", " + go.name + " at " + P(go.transform.position) + " scale " + F(go.transform.localScale.x);
-        w.WriteLine("  gui pivot scale " + F(GuiManager.getInstance().m_guiCorePivot.transform.localScale.x) + layers);
+                layers += ", " + go.name + " at " + P(go.transform.position) + " scale " + Gui.F(go.transform.localScale.x);
+        w.WriteLine("  gui pivot scale " + Gui.F(GuiManager.getInstance().m_guiCorePivot.transform.localScale.x) + layers);
         LeafTreeAnimator tree = (LeafTreeAnimator)UnityEngine.Object.FindObjectOfType(typeof(LeafTreeAnimator));
         if (tree == null) return;
         string turns = "";
         foreach (Transform leaf in tree.transform.m_children)
         {
             float y = leaf.rotation.eulerAngles.y;
-            turns += " " + leaf.name + " " + F(y > 180 ? y - 360 : y);
+            turns += " " + leaf.name + " " + Gui.F(y > 180 ? y - 360 : y);
         }
         w.WriteLine("  leaf tree turned:" + turns);
     }
 
-    static string P(Vector3 v) { return F(v.x) + "," + F(v.y); }
-
-    static string F(float f) { return f.ToString("0.00", CultureInfo.InvariantCulture); }
+    static string P(Vector3 v) { return Gui.F(v.x) + "," + Gui.F(v.y); }
 }
