@@ -351,8 +351,8 @@ public class CameraController : MonoBehaviour
 		//corners of screen
 		if(checkOppositeLimit)
 		{						
-			// When the view already overflows both limits on one axis, the change is reversed
-			// instead of applied.
+			// When the view already overflows both limits on one axis, a step that would zoom out
+			// is reversed instead of applied; a step in is applied.
 			if(minScreen.x < m_minConstraint.x && maxScreen.x > m_maxConstraint.x)
 			{
 				restoreRelativeSize = true;
@@ -365,7 +365,7 @@ public class CameraController : MonoBehaviour
 
 		if(restoreRelativeSize)
 		{
-			if(isSize)
+			if(isSize && relSize < 0)
 			{
 				// isSize is cleared afterwards, so the normal resize below does not apply a second
 				// time.

@@ -88,6 +88,9 @@ public class CameraBriefingTests : GameTest
         Do("scroll -1", 300);
         Assert.Equal(19, Cam.orthographicSize, 2);
         Assert.Contains("at 922,77  but_boom", Shown());
+        // The largest view overflows the limits of x; a step in still zooms in.
+        Do("scroll 1", 200);
+        Assert.InRange(Cam.orthographicSize, 10, 18.9f);
     }
 
     [Fact]

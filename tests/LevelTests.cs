@@ -165,6 +165,25 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void AMetalBlockLightenedByBlastsToNothingStaysInPlayAndTheLevelEnds()
+    {
+        Start("forest_level_05");
+        // The powder under the middle of the metal and a dynamite on each side of it: each blast lightens the metal.
+        Do("click 952 467", 40);
+        Do("click 512 150", 40);
+        Do("click 470 150", 40);
+        Do("click 554 150", 40);
+        Do("click 922 77", 300);
+        Assert.DoesNotContain("NaN", Shown());
+        Assert.True(LevelScene.Blocks.TrueForAll(b => !float.IsInfinity(b.transform.position.magnitude)));
+        // Then the last bomb beside the tower.
+        Do("click 600 300", 40);
+        Assert.Contains("BOMB 0, POWDER 0, current BOMB; placed 1", Shown());
+        Do("click 922 77", 900);
+        Assert.Contains("levelComplete  \"Level failed\"", Shown());
+    }
+
+    [Fact]
     public void ADestroyedBonusBoxGivesItsBombThatFliesToTheMenu()
     {
         Start("village_level_03");

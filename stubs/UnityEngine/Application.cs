@@ -26,7 +26,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Engine.Out.WriteLine("OpenURL: " + url); }
 
-        /// <summary>No renderer here: writes a blank white PNG of the screen's size.</summary>
+        /// <summary>No renderer here: writes a blank white PNG of the screen's size; a file it cannot write is an error line, as in the engine.</summary>
         public static void CaptureScreenshot(string filename)
         {
             int w = Screen.s_width, h = Screen.s_height;
@@ -45,7 +45,8 @@ namespace UnityEngine
             using (ZLibStream z = new ZLibStream(data, CompressionLevel.Optimal, true)) z.Write(raw, 0, raw.Length);
             Chunk(png, "IDAT", data.ToArray());
             Chunk(png, "IEND", new byte[0]);
-            File.WriteAllBytes(filename, png.ToArray());
+            try { File.WriteAllBytes(filename, png.ToArray()); }
+            catch (IOException e) { Engine.Out.WriteLine("Error: the screenshot " + filename + " cannot be saved: " + e.Message); }
         }
 
         static void Chunk(Stream s, string type, byte[] data)

@@ -63,7 +63,8 @@ namespace UnityEngine
 
         public Vector3 velocity { get { return m_velocity; } }
         public Vector3 angularVelocity { get { return m_angularVelocity; } }
-        public float mass { get { return m_mass; } set { m_mass = value; } }
+        /// <summary>As in the engine, a mass never falls to zero or below: it keeps a very small positive minimum.</summary>
+        public float mass { get { return m_mass; } set { m_mass = Mathf.Max(value, 1e-7f); } }
         public bool isKinematic { get { return m_isKinematic; } set { m_isKinematic = value; } }
         public bool useGravity { get { return m_useGravity; } set { m_useGravity = value; } }
         public RigidbodyConstraints constraints { set { m_constraints = value; } }
