@@ -51,7 +51,7 @@ public class LevelSystem : MonoBehaviour
 		public string m_bundleName;
     }
 	// Values of LevelInfo.m_levelComplete.
-	public enum LevelType { LOCKED = 0, COMPLETE = 1 }
+	public enum LevelType { COMPLETE = 1 }
 	
 	/// <summary>
 	/// m_index is the pack's position in m_bundleLevels. nextLevel and getNextLevelInfo rely on

@@ -39,11 +39,8 @@ public class SoundSource : MonoBehaviour
 		}
 
 		SoundManager soundManager = SoundManager.getInstance();
-		if(soundManager)
-		{
-			m_audioSource.volume = soundManager.getSoundVolume();
-			soundManager.addActiveSound(m_audioSource);
-		}
+		m_audioSource.volume = soundManager.getSoundVolume();
+		soundManager.addActiveSound(m_audioSource);
 
 		m_audioSource.Play();
 	}

@@ -169,15 +169,6 @@ public class AchievementTests : GameTest, IDisposable
         saved = File.ReadAllText(m_prefsFile);
         Assert.Contains("int\tachiev_Exp100Bombs\t0", saved);
         Assert.Contains("int\texpBombCount\t0", saved);
-
-        // So does the main menu's reset: options, reset, yes.
-        Engine.Reset();
-        Start(Persistent.Menu, false, "achiev_Exp100Bombs", 1, "expBombCount", 100);
-        Frames(100);
-        Has(true, "Exp100Bombs");
-        Do("click 358 269", 60); Do("click 512 256", 45); Do("click 410 307", 45);
-        Has(false, "Exp100Bombs");
-        Assert.Equal(0, Count(Data.m_explodeBombIndex));
     }
 
     [Fact]

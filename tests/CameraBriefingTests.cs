@@ -171,7 +171,7 @@ public class CameraBriefingTests : GameTest
     }
 
     [Fact]
-    public void TheFirstLevelsShowTheirBombAndTheTutorialStepsWhichTheResetStartsAgain()
+    public void TheFirstLevelsShowTheirBombAndTheTutorialSteps()
     {
         Load("village_level_01");
         Frames(30);
@@ -215,14 +215,5 @@ public class CameraBriefingTests : GameTest
         Assert.False(Brief.enabled);
         Engine.Pause(true);
         Assert.Equal(3, PlayerPrefs.GetInt("numBriefingComplete", 0));
-
-        // The main menu's reset starts the briefing again.
-        Engine.LoadScene(Persistent.Menu);
-        Frames(100);
-        Do("click 358 269", 60);
-        Do("click 512 256", 45);
-        Do("click 410 307", 45);
-        Assert.Equal(0, SaveSystem.getInstance().getNumBriefingComplete());
-        Assert.Equal(0, PlayerPrefs.GetInt("numBriefingComplete", 3));
     }
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
     public enum KeyCode { A, D, S, W, Delete, UpArrow, DownArrow, LeftArrow, RightArrow }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+    public enum TouchPhase { Began, Moved, Ended }
 
     public struct Touch
     {

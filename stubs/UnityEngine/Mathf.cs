@@ -20,12 +20,5 @@ namespace UnityEngine {
         internal static float Max(float a, float b) { return a > b ? a : b; }
         internal static float Clamp(float v, float min, float max) { return v < min ? min : (v > max ? max : v); }
         internal static float Clamp01(float v) { return Clamp(v, 0f, 1f); }
-        internal static float MoveTowards(float current, float target, float maxDelta) {
-            if (Abs(target - current) <= maxDelta) return target;
-            return current + Math.Sign(target - current) * maxDelta;
-        }
-        internal static bool Approximately(float a, float b) {
-            return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), float.Epsilon * 8f);
-        }
     }
 }

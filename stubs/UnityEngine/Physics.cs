@@ -9,10 +9,8 @@ namespace UnityEngine
     public class Collider : Component
     {
         bool m_enabled = true;
-        internal PhysicMaterial m_material;
-
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-        public PhysicMaterial material { set { m_material = value; } }
+        public PhysicMaterial material { set { } }
 
         /// <summary>The world box around the object's mesh bounds, or around a unit box when it has no mesh.</summary>
         internal Bounds bounds
@@ -34,9 +32,7 @@ namespace UnityEngine
 
     public class MeshCollider : Collider
     {
-        internal bool m_convex;
-
-        public bool convex { set { m_convex = value; } }
+        public bool convex { set { } }
     }
 
     public class PhysicMaterial : Object
@@ -49,9 +45,9 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8,
-        FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-        FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+        FreezePositionX = 2, FreezePositionZ = 8,
+        FreezeRotationX = 16, FreezeRotationY = 32,
+        FreezeRotation = 112, FreezeAll = 126
     }
 
     public class Rigidbody : Component

@@ -171,8 +171,6 @@ namespace UnityEngine
             if (x >= 0 && x < m_width && y >= 0 && y < m_height) m_pixels[y * m_width + x] = color;
         }
 
-        public void Apply() { }
-
         static int Clamp(int i, int count) { return i < 0 ? 0 : (i >= count ? count - 1 : i); }
     }
 

@@ -14,12 +14,10 @@ namespace UnityEngine
 
         public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
         public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-        internal Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
 
         public int childCount { get { return m_children.Count; } }
         public Transform GetChild(int index) { return m_children[index]; }
 
-        internal Transform root { get { return m_parent == null ? this : m_parent.root; } }
 
         internal Vector3 lossyScale
         {
