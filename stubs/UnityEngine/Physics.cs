@@ -9,6 +9,7 @@ namespace UnityEngine
     public class Collider : Component
     {
         bool m_enabled = true;
+
         public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
         public PhysicMaterial material { set { } }
 
