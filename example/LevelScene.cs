@@ -50,7 +50,7 @@ public static class LevelScene
         LevelSystem levels = Persistent.Prefab.GetComponent<LevelSystem>();
         levels.m_isAutoDetermineLevel = true;
         for (int p = 0; p < Persistent.Packs.Length; p++)
-            for (int j = 0; j < levels.fullLevelCount[p]; j++)
+            for (int j = 1; j <= levels.fullLevelCount[p]; j++)
             {
                 string name = Persistent.Packs[p] + "_level_" + j.ToString("00");
                 Engine.RegisterScene(name, () => Build(name));

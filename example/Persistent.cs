@@ -72,9 +72,9 @@ public static class Persistent
         levels.m_isFreeVersion = free;
         levels.m_getFullLink = "https://store.example/full-version";
         levels.m_androidGetFullLink = "https://play.example/full-version";
-        // Names are made for 0..count-1 and levels start at 1: 6 levels a pack, 3 in the free edition.
-        levels.fullLevelCount = new int[] { 7, 7, 7 };
-        levels.freeLevelCount = new int[] { 4, 4, 4 };
+        // 6 levels a pack, 3 in the free edition.
+        levels.fullLevelCount = new int[] { 6, 6, 6 };
+        levels.freeLevelCount = new int[] { 3, 3, 3 };
         // The extra object LevelSystem creates in the free edition: the ad service's (a placeholder).
         levels.createPrafabs = new GameObject[] { Engine.MakePrefab(() => new GameObject("ad_service")) };
         levels.m_prevLevelName = "";

@@ -43,7 +43,7 @@ public class AddScoreShow : MonoBehaviour
 	{
 		// Popups rise faster when zoomed out so they keep pace on screen. Example: size 20 and min
 		// 10 add 8.5 units per second.
-		float addSpeed = (m_cameraController.camera.orthographicSize - CameraController.m_minSize)*(.85f*Time.deltaTime);
+		float addSpeed = (m_cameraController.camera.orthographicSize - CameraController.m_minSize)*.85f;
 	
 		for(int i = 0; i < m_addScoreElements.Count; i++)
 		{

@@ -338,7 +338,7 @@ public class Block : MonoBehaviour {
                             m_fragmentDestroyedIndex = -1;
                         }
 
-                        if (!m_particleController.m_isPlaying)
+                        if (!m_particleController || !m_particleController.m_isPlaying)
                         {
                             bool activeTrigger = true;
                             // Switching off waits for both the particles and any playing audio.
@@ -409,6 +409,11 @@ public class Block : MonoBehaviour {
                         // closest one wins and its damage is turned off so it is not broken twice.
                         if (distance < 3f && distance < currentBombDistance)
                         {
+                            // A piece chosen before and now beaten keeps its damage.
+                            if (m_fragmentDestroyedIndex >= 0)
+                            {
+                                m_fragList[m_fragmentDestroyedIndex].m_damageController.enabled = true;
+                            }
                             currentBombDistance = distance;
                             m_fragmentDestroyedIndex = i;
                             m_fragList[m_fragmentDestroyedIndex].m_damageController.enabled = false;
@@ -453,7 +458,7 @@ public class Block : MonoBehaviour {
                         else 
                         {
                             damageInfo.m_normal.x += Random.Range(-0.1f, 0.1f);
-                            damageInfo.m_normal.y += Random.Range(0.1f, 0.1f);
+                            damageInfo.m_normal.y += Random.Range(-0.1f, 0.1f);
 
                             Vector3 normalCenterForce = Vector3.zero;
 

@@ -132,7 +132,10 @@ public class BlockFragment : MonoBehaviour
     {
         if (!m_isFracture)
         {
-            m_soundFracture.play();
+            if (m_soundFracture)
+            {
+                m_soundFracture.play();
+            }
 
             m_test = 2;
             m_isFracture = true;
@@ -179,7 +182,10 @@ public class BlockFragment : MonoBehaviour
     private void finishFracture() 
     {
         //обработчик для кобмо очков
-        m_scoreObject.update(true);
+        if (m_scoreObject)
+        {
+            m_scoreObject.update(true);
+        }
 
         // Particles are skipped for pieces that break within 0.3 seconds of the block, so the
         // block's own burst is not doubled.

@@ -168,8 +168,8 @@ public class BombButtonController : MonoBehaviour {
             if(menuButton.m_button.m_type == type) {
                 BombButton bombButton = (BombButton)menuButton.m_button.GetComponent(typeof(BombButton));
                 if (bombButton) {
-                    // Takes an index, not a count: pass count - 1 so it matches init.
-                    bombButton.setCurrentPoint(count);
+                    // Takes an index, not a count, as in init.
+                    bombButton.setCurrentPoint(count - 1);
                 }
                 return;
             }
@@ -191,7 +191,7 @@ public class BombButtonController : MonoBehaviour {
         BombButton bombButton;
         foreach (MenuButton menuButton in m_buttonMenu.m_buttons) {
             bombButton = (BombButton)menuButton.m_button.GetComponent(typeof(BombButton));
-            if(BombManager.getInstance().getCount(bombButton.m_bombType) > 0) {
+            if(bombButton && BombManager.getInstance().getCount(bombButton.m_bombType) > 0) {
                 m_addScoreCheckBombs.Add(bombButton);
             }
         }

@@ -76,6 +76,7 @@ public class BombExplosionController : MonoBehaviour
 		{
 			m_state = State.ENADLED;
 			m_enabled = true;
+			enabled = true;
 		}
 	}
 	

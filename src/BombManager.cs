@@ -399,9 +399,10 @@ public class BombManager : MonoBehaviour {
 				m_bombListener.onNoCreateBomb(realPos);
 			}
 			
-			// Every failed placement puts the bomb back where it was, so a bad touch does not move
-			// unused stock.
+			// Every failed placement puts the bomb back where it was, and active again, so a bad
+			// touch does not move unused stock.
 			bomb.transform.position = lastPos;
+			bomb.gameObject.SetActive(true);
 		}
 		return false;
 	}
@@ -523,6 +524,7 @@ public class BombManager : MonoBehaviour {
 		bool isHitPartB = Physics.Raycast(center, direction.normalized, out hitB, distanceB, m_layerMask);
 		
 		if(isHitPartA && isHitPartB){
+			state = 3;
 			return false;
 		}
 		else if(isHitPartA){

@@ -79,7 +79,7 @@ public class BonusBox : MonoBehaviour {
 	}
 
 	private void Update () {
-		if (m_guiElement.gameObject.active) {
+		if (m_guiElement.gameObject.active || m_stateAnim == StateAnim.WAIT_DESTROY) {
 			switch (m_stateAnim) {
 				case StateAnim.MOVE_TO_BUTTON:
 					// This is 0 at the minimum camera size and grows as the camera zooms out, so

@@ -372,6 +372,7 @@ public class CameraController : MonoBehaviour
 				relSize *= -1;
 				camera.orthographicSize -= relSize;
 				GuiManager.getInstance().cameraResizedOrRemoved(relSize);
+				m_backgroundLayerManger.scale(relSize);
 				isSize = false;
 			}
 		}

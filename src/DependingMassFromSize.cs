@@ -74,11 +74,11 @@ public class DependingMassFromSize : MonoBehaviour
 					diffSize.y = Mathf.Abs( diffSize.y );
 					diffSize.z = Mathf.Abs( diffSize.z );
 					
-					// The ratio is divided by the unscaled mesh size, so a flat mesh with a zero
-					// extent gives a division by zero.
-					diffSize.x /= m_sourceSize.x;
-					diffSize.y /= m_sourceSize.y;
-					diffSize.z /= m_sourceSize.z;
+					// The ratio is divided by the unscaled mesh size; a flat mesh's zero extent
+					// has no difference and keeps a ratio of zero.
+					if( m_sourceSize.x != 0 ) diffSize.x /= m_sourceSize.x;
+					if( m_sourceSize.y != 0 ) diffSize.y /= m_sourceSize.y;
+					if( m_sourceSize.z != 0 ) diffSize.z /= m_sourceSize.z;
 					
 					Vector3 diffMass =	diffSize;
 					

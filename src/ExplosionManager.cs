@@ -93,8 +93,8 @@ public class ExplosionManager : MonoBehaviour {
 			Bomb bomb = m_bombs[i];
 			bomb.m_blastWave += bomb.m_blastWaveSpeed;
 			
-			// The wave grows each step; once it passes the radius the bomb is removed, and since
-			// the index still increments the next bomb is skipped this step.
+			// The wave grows each step; once it passes the radius the bomb is removed, and the
+			// index steps back so the next bomb is not skipped.
 			if(bomb.m_blastWave <= bomb.m_radius){
 				int countArray = 0;
 				
@@ -150,6 +150,7 @@ public class ExplosionManager : MonoBehaviour {
 			else{
 				m_bombs.Remove(bomb);
 				countBomb = m_bombs.Count;
+				i--;
 			}
 		}
 	}

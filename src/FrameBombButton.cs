@@ -42,8 +42,12 @@ public class FrameBombButton : MonoBehaviour
 	void Update () 
 	{
 		// Scale is added to the parent's scale, so m_defLocalScale is an offset, not a factor.
-		transform.localPosition = m_parent.transform.localPosition + m_relPosition;
-		transform.localScale = m_parent.transform.localScale + m_defLocalScale;
+		// Until setButton gives it a button, the marker is its own parent and stays put.
+		if(m_parent != gameObject)
+		{
+			transform.localPosition = m_parent.transform.localPosition + m_relPosition;
+			transform.localScale = m_parent.transform.localScale + m_defLocalScale;
+		}
 	}
 
 	void FixedUpdate()

@@ -258,7 +258,7 @@ public class LevelSystem : MonoBehaviour
 	                    levelBundleCount = fullLevelCount[bundleCount];
 	                }
 
-	                for (int j = 0; j < levelBundleCount; j++)
+	                for (int j = 1; j <= levelBundleCount; j++)
 	                {
 	                   
 	                    string str = j.ToString();
@@ -706,7 +706,7 @@ public class LevelSystem : MonoBehaviour
 	public LevelInfo getLevelInfo (string name)
 	{
         List<LevelInfo> list = m_currentBundleInfo.m_levels;
-        return list[m_currentLevelIndex];
+        return list.Find(levelInfo => levelInfo.m_name == name);
 	}
 	
 	
