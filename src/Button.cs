@@ -297,7 +297,7 @@ public class Button : MonoBehaviour {
     }
 
     public bool isPressed() {
-        if(m_state == State.DOWN || m_state == State.CHECKABLED || m_state == State.CHECKABLED_LIMIT) {
+        if(m_state == State.DOWN || m_state == State.DOWN_SCALE_ENDED || m_state == State.CHECKABLED || m_state == State.CHECKABLED_LIMIT) {
             return true;
         }
         return false;
@@ -321,7 +321,7 @@ public class Button : MonoBehaviour {
     }
 
     public void enableSing(bool enabled) {
-        if(m_indexChildCheckableSign >= 0) {
+        if(m_indexChildCheckableSign >= 0 && transform.childCount > m_indexChildCheckableSign) {
             // Turns the whole sign GameObject on or off. This is different from init, which only
             // toggles its renderer.
             transform.GetChild(m_indexChildCheckableSign).gameObject.active = enabled;

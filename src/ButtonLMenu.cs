@@ -45,9 +45,8 @@ public class ButtonLMenu : MonoBehaviour {
             menuButton.update(deltaTime);
             
             // A button that has finished hiding is taken out only while the current button isn't
-            // held down, so the layout doesn't move under the player's finger. m_currentButton
-            // must not be null here.
-            if(menuButton.m_state == MenuButton.State.HIDE && m_currentButton.m_button.getState() != Button.State.DOWN) {
+            // held down, so the layout doesn't move under the player's finger.
+            if(menuButton.m_state == MenuButton.State.HIDE && (m_currentButton == null || m_currentButton.m_button.getState() != Button.State.DOWN)) {
                 menuButton.hide();
                 // Closes the gap before the entry is removed, so indexHide still matches the list
                 // order.

@@ -63,8 +63,7 @@ public class Font : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Busy-waits inside one frame without yielding, so the five-second limit only ends the loop;
-	/// the error is logged on success too.
+	/// Polls for up to 5 seconds; the error is logged whether loading succeeded or timed out.
 	/// </summary>
 	private IEnumerator LoadingFont(WWW www)
 	{
@@ -74,7 +73,7 @@ public class Font : MonoBehaviour
 		{
 			if(www.isDone)
 			{
-				XmlTextReader reader = new XmlTextReader(www.text);
+				XmlTextReader reader = new XmlTextReader(new StringReader(www.text));
 				
 				parseFile(reader);
 				
@@ -88,6 +87,8 @@ public class Font : MonoBehaviour
 					break;
 				}
 			}
+
+			yield return null;
 		}
 
 		Debug.Log("[FONT] error:" + www.error);

@@ -408,7 +408,7 @@ public class GuiElement : MonoBehaviour
 	}
 
 	//---animation scale
-	public void startAnimScale(bool isPositive = true, float speed = 0.2f, float beginScale = 0.1f, float margin = 0.01f)
+	public void startAnimScale(bool isPositive = true, float speed = 12.0f, float beginScale = 0.1f, float margin = 0.65f)
 	{
 		// Ignored while an animation is running, so calls do not stack.
 		if(m_scaleState == ScaleState.UNACTIVE)

@@ -180,6 +180,10 @@ public class GuiManager : MonoBehaviour {
 							m_currentElement = null;
 						}
 					}
+					else {
+						// A disabled element gets no release either, but is let go.
+						m_currentElement = null;
+					}
 				}
 				else if( m_injectClikRelPos != Vector3.zero ) {
 					

@@ -164,7 +164,7 @@ public class GuiQuad : MonoBehaviour
 		
 		for(int i = 0; i < vertexList.Count; ++i)
 		{
-			normals.Add(Vector3.up);
+			normals.Add(-Vector3.forward);
 		}
 		
 		meshFilter.mesh.vertices = vertexList.ToArray();

@@ -59,8 +59,11 @@ public class LanguageManager : MonoBehaviour {
 		while( true ) {
 			
 			if ( www.isDone ) {
-				XmlTextReader textReader = new XmlTextReader( new StringReader( www.text ) );
-				parseTags( textReader );
+				// A failed download has no text to parse; its error is logged below.
+				if ( string.IsNullOrEmpty( www.error ) ) {
+					XmlTextReader textReader = new XmlTextReader( new StringReader( www.text ) );
+					parseTags( textReader );
+				}
 				
 				break;
 			}

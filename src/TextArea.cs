@@ -157,7 +157,7 @@ public class TextArea : MonoBehaviour
     }
 
     /// <summary>
-    /// Empty text returns without touching the mesh. Every later step indexes vertices[0], so at
+    /// Empty text returns without touching the mesh. Every later step indexes the area's first vertex, so at
     /// least one character must have a frame.
     /// </summary>
     private void build()
@@ -178,6 +178,10 @@ public class TextArea : MonoBehaviour
             FontManager.getInstance().getVertices(m_mesh, ref vertices);
             FontManager.getInstance().getCoords(m_mesh, ref uvCoords);
             FontManager.getInstance().getTriangles(m_mesh, ref triangles);
+            // A range built before for this area is collapsed, so its old text no longer shows.
+            for (int i = m_beginIndex; i < m_endIndex && i < vertices.Count; ++i) {
+                vertices[i] = Vector3.zero;
+            }
 
             // Vertex and index counts stay equal because each index equals its own vertex
             // position. That lets triangle counts serve as the vertex range [m_beginIndex,
@@ -218,17 +222,17 @@ public class TextArea : MonoBehaviour
             // в зависимости от параметра align, произвести сдвиг
             switch (m_align) {
                 case Align.CENTER: {
-                    // Uses the whole list, so in a shared mesh vertices[0] is another area's first
-                    // vertex. Also every area's vertices are shifted, not only this text's. Width
-                    // comes from vertex 0 (first quad's left edge) to the second-to-last (last
-                    // quad's right edge). For example, 0 to 90 shifts the text 45 to the left.
-                    float x = (vertices[vertices.Count - 2].x - vertices[0].x) * 0.5f;
-                    // Vertex 0 is a glyph's bottom edge and vertex 2 its top edge, at pos.y minus
-                    // the height. Half of the difference centres the line vertically on the pen
-                    // position.
-                    float y = (vertices[0].y - vertices[2].y) * 0.5f;
+                    // Only this text's range is measured and shifted; other areas in a shared mesh
+                    // keep their place. Width comes from its first vertex (first quad's left edge)
+                    // to the second-to-last (last quad's right edge). For example, 0 to 90 shifts
+                    // the text 45 to the left.
+                    float x = (vertices[vertices.Count - 2].x - vertices[m_beginIndex].x) * 0.5f;
+                    // The first vertex is a glyph's bottom edge and the third its top edge, at pos.y
+                    // minus the height. Half of the difference centres the line vertically on the
+                    // pen position.
+                    float y = (vertices[m_beginIndex].y - vertices[m_beginIndex + 2].y) * 0.5f;
 
-                    for (int i = 0; i < vertices.Count; ++i) {
+                    for (int i = m_beginIndex; i < vertices.Count; ++i) {
                         Vector3 tmpVec = vertices[i];
                         tmpVec.x -= x;
                         tmpVec.y += y;
@@ -239,10 +243,10 @@ public class TextArea : MonoBehaviour
                     break;
                 }
                 case Align.RIGHT: {
-                    float x = vertices[vertices.Count - 2].x - vertices[0].x;
-                    float y = (vertices[0].y - vertices[2].y) * 0.5f;
+                    float x = vertices[vertices.Count - 2].x - vertices[m_beginIndex].x;
+                    float y = (vertices[m_beginIndex].y - vertices[m_beginIndex + 2].y) * 0.5f;
 
-                    for (int i = 0; i < vertices.Count; ++i) {
+                    for (int i = m_beginIndex; i < vertices.Count; ++i) {
                         Vector3 tmpVec = vertices[i];
                         tmpVec.x -= x;
                         tmpVec.y += y;
@@ -253,9 +257,9 @@ public class TextArea : MonoBehaviour
                     break;
                 }
                 case Align.LEFT: {
-                    float y = (vertices[0].y - vertices[2].y) * 0.5f;
+                    float y = (vertices[m_beginIndex].y - vertices[m_beginIndex + 2].y) * 0.5f;
 
-                    for (int i = 0; i < vertices.Count; ++i) {
+                    for (int i = m_beginIndex; i < vertices.Count; ++i) {
                         Vector3 tmpVec = vertices[i];
                         tmpVec.y += y;
 
@@ -294,8 +298,7 @@ public class TextArea : MonoBehaviour
             float indentLeft = size.x * minIndent.x;          // левый индент в пикселях
             float indentRight = size.x * maxIndent.x;          // правый индент в пикселях
             float indentBottom = size.y * maxIndent.y;         // нижний индент в пикселях
-            // Scaled by size.x, not size.y, unlike the bottom indent.
-            float indentUp = size.x * minIndent.y;             // верхний индент в пикселях
+            float indentUp = size.y * minIndent.y;             // верхний индент в пикселях
 
             Vector3 tmpVec = Vector3.zero;
             tmpVec.Set(pos.x + indentLeft, pos.y - indentBottom, 0.0f);     // добавляем шесть вершин квадрата
