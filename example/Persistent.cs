@@ -83,6 +83,7 @@ public static class Persistent
 
         SoundManager sound = go.AddComponent<SoundManager>();
         sound.m_speedOnVolume = 1;
+        sound.m_speedOffVolume = 1;
         // The menus share one music, each pack has its own. Under the finish jingle the music
         // quiets to a fifth in 0.4 s, and comes back in 0.8 s.
         sound.m_speedReductionVolume = 2;

@@ -96,6 +96,7 @@ public class GoogleGameServiceController : MonoBehaviour {
 	void OnDestroy() {
 		if(SA_Singleton<GooglePlayConnection>.instance != null) {
 			SA_Singleton<GooglePlayConnection>.instance.removeEventListener( "player_connected", OnPlayerConnected );
+			SA_Singleton<GooglePlayConnection>.instance.removeEventListener( "connection_result_received", OnConnectionResult );
 		}
 	}
 

@@ -138,7 +138,7 @@ public class SoundManager : MonoBehaviour {
 					case StateMusic.CHANGE_CLIP:
 						// The target sits below zero so the volume crosses 0 and triggers the
 						// swap, instead of only approaching 0.
-						volume = Mathf.Lerp(m_loadedMusicGO.audio.volume, -1.2f, m_speedOnVolume * deltaTime);
+						volume = Mathf.Lerp(m_loadedMusicGO.audio.volume, -1.2f, m_speedOffVolume * deltaTime);
 						if(volume < 0.0f) {
 							// The swap destroys the old object and starts the new prefab at volume
 							// 0 in INCREASE_VOLUME.

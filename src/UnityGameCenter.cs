@@ -93,8 +93,7 @@ public class UnityGameCenter : MonoBehaviour {
 
     public bool isAuthenticated()
     {
-        GoogleGameServiceController.Instance.IsSignedIn();
-        return true;
+        return GoogleGameServiceController.Instance.IsSignedIn();
     }
 
     public void loadAchivements()

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -174,7 +175,7 @@ public class AchievementTests : GameTest, IDisposable
     [Fact]
     public void UnlocksAndMenuVisitsAreReportedAndTheScreensSignInFirst()
     {
-        // Earned before, a record of 1200; the menu's first report goes out signed out: nothing.
+        // Earned before, a record of 1200; signed out, the menu reports nothing.
         PlayerPrefs.SetString("forest_level_01", Utils.ToBase64String("1200;2;1;0"));
         Start(Persistent.Menu, false, "achiev_FastMan", 1, "achiev_Exp100Bombs", 1);
         Frames(90);
@@ -187,6 +188,12 @@ public class AchievementTests : GameTest, IDisposable
         Assert.Equal(1, Play.achievementsUIShown);
         Do("click 819 154", 0);
         Assert.Equal(new[] { "leaderboard_best_players" }, Play.shownLeaderBoards.ToArray());
+        // Signed in, the menu reports the earned ones and the overall score, once.
+        string[] earned = { "achievement_fast_man", "achievement_100_bombs" };
+        KeyValuePair<string, int> overall = new KeyValuePair<string, int>("leaderboard_best_players", 1200);
+        Frames(10);
+        Assert.Equal(earned, Play.reportedAchievements.ToArray());
+        Assert.Equal(new[] { overall }, Play.submittedScores.ToArray());
         // Signed out, LEADERBOARDS signs in first too.
         GooglePlayConnection.state = GPConnectionState.STATE_DISCONNECTED;
         Do("click 819 154", 0);
@@ -194,11 +201,11 @@ public class AchievementTests : GameTest, IDisposable
         Frames(1);
         Assert.Equal(2, Play.shownLeaderBoards.Count);
 
-        // The next visit reports the earned ones and the overall score, once.
+        // The next visit reports them again, once.
         Do("click 512 422", 90);
         Do("click 82 707", 180);
-        Assert.Equal(new[] { "achievement_fast_man", "achievement_100_bombs" }, Play.reportedAchievements.ToArray());
-        Assert.Equal(new[] { new KeyValuePair<string, int>("leaderboard_best_players", 1200) }, Play.submittedScores.ToArray());
+        Assert.Equal(earned.Concat(earned), Play.reportedAchievements);
+        Assert.Equal(new[] { overall, overall }, Play.submittedScores.ToArray());
 
         // An unlock is reported at once with the edition's id: the free edition's glass smasher.
         NewPlayer();

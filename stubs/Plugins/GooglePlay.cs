@@ -19,6 +19,7 @@ public class EventDispatcher {
     public void addEventListener(string eventName, EventHandlerFunction handler) { add(eventName, handler); }
     public void addEventListener(string eventName, DataEventHandlerFunction handler) { add(eventName, handler); }
     public void removeEventListener(string eventName, EventHandlerFunction handler) { remove(eventName, handler); }
+    public void removeEventListener(string eventName, DataEventHandlerFunction handler) { remove(eventName, handler); }
 
     public void dispatch(string eventName, object data = null) {
         if (!m_listeners.ContainsKey(eventName)) return;
