@@ -154,6 +154,9 @@ public class CameraBriefingTests : GameTest
         Assert.Equal(1 - 0.05f * zoom, far.transform.localScale.x, 3);
         Assert.Equal(4 - 0.5f * zoom, far.transform.position.y, 3);
         Assert.Equal(1 - 0.02f * zoom, near.transform.localScale.x, 3);
+        // Out to the largest view, where a step that overflows the limits is turned back: the layers follow.
+        Do("scroll -1", 300);
+        Assert.Equal(1 - 0.05f * (15 - Cam.orthographicSize), far.transform.localScale.x, 3);
 
         // The leaves turn one way and back the other; the trunk stays.
         Transform tree = ((LeafTreeAnimator)Object.FindObjectOfType(typeof(LeafTreeAnimator))).transform;

@@ -95,6 +95,21 @@ public class LevelTests : GameTest
     }
 
     [Fact]
+    public void NoPlaceIsTakenWhereBlocksCrossADiagonalOfTheBomb()
+    {
+        Start("village_level_01");
+        // The glasses moved to touch the upper left and lower right corners of the bomb at (0,7),
+        // 0.3 off both straight axes through it.
+        LevelScene.Blocks[0].transform.position = new Vector3(-2.3f, 8.3f, 0);
+        LevelScene.Blocks[1].transform.position = new Vector3(2.3f, 5.7f, 0);
+        Frames(1);
+        Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(0, 7, 0));
+        Do("click " + System.Math.Round(p.x) + " " + System.Math.Round(p.y), 3);
+        Assert.Contains("no_create_bomb", Shown());
+        Assert.Null(Placed(BombType.DYNAMITE));
+    }
+
+    [Fact]
     public void BoomSetsOffTheBombsAndTheBlastBreaksThrowsAndCounts()
     {
         Start("village_level_03");
@@ -162,6 +177,11 @@ public class LevelTests : GameTest
         // and 1000 for the full gauge, with its pop-up.
         Assert.Contains("add_score  \"+1000\"", Shown());
         Assert.Equal(1375, ScoreSystem.getInstance().m_score);
+        // The pop-up rises at its speed plus .85 a second for each unit the camera is out past its minimum.
+        GuiElement popup = System.Array.Find((GuiElement[])Object.FindObjectsOfType(typeof(GuiElement)), e => e.m_name == "add_score");
+        float y = popup.transform.localPosition.y, speed = popup.m_userFloat + (Camera.main.orthographicSize - CameraController.m_minSize) * .85f;
+        Frames(1);
+        Assert.Equal(y + speed / 60, popup.transform.localPosition.y, 4);
     }
 
     [Fact]
@@ -197,6 +217,9 @@ public class LevelTests : GameTest
         Assert.Equal(2, BombManager.getInstance().getCount(BombType.BOMB));
         Assert.Equal(2, Button("bomb").getCurrentPoint());
         Assert.DoesNotContain("bonus_bomb", Shown());
+        // Its particles over, the box goes and leaves the list.
+        Assert.False(box);
+        Assert.Empty(BlockManager.getInstance().m_bonusBoxes);
     }
 
     [Fact]
