@@ -222,4 +222,17 @@ public class AchievementTests : GameTest, IDisposable
         Assert.True(noId.isEarned());
         Assert.Single(Play.reportedAchievements);
     }
+
+    [Fact]
+    public void ASignInAnsweredAfterTheControllerIsGoneIsNotTakenByIt()
+    {
+        GoogleGameServiceController gone = new GameObject("google_play").AddComponent<GoogleGameServiceController>();
+        Frames(1);
+        UnityEngine.Object.Destroy(gone.gameObject);
+        Frames(1);
+        GooglePlayConnection.instance.connect();
+        Frames(2);
+        Assert.Equal(GPConnectionState.STATE_CONNECTED, GooglePlayConnection.state);
+        Assert.Equal(0, PlayerPrefs.GetInt("GP_PlayerHasGooglePlayConnection", 0));
+    }
 }

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>The game's own helpers that the jobs rest on: glyph bounds.</summary>
+/// <summary>The game's own helpers and parts that the jobs rest on: glyph bounds, mass from size, the bomb's fuse.</summary>
 public class GameRulesTests : GameTest
 {
     [Fact]
@@ -19,5 +19,31 @@ public class GameRulesTests : GameTest
         Assert.Equal(new Vector2(23, 27), max);
         Assert.Equal(new Vector2(7, 5), minIndent);
         Assert.Equal(new Vector2(9, 5), maxIndent);
+    }
+
+    [Fact]
+    public void AFlatMeshTakesMassOnlyFromTheSidesItHas()
+    {
+        // A 1x1 quad stretched to 2 on x: the mass of 1 doubles, the flat z adds nothing.
+        GameObject go = new GameObject("flat");
+        Gui.Quad(go, 1, 1);
+        go.AddComponent<Rigidbody>().mass = 1;
+        go.transform.localScale = new Vector3(2, 1, 1);
+        go.AddComponent<DependingMassFromSize>().init();
+        Assert.Equal(2, go.rigidbody.mass);
+    }
+
+    [Fact]
+    public void AFuseDisabledAfterItWasReadyRunsAgainWhenEnabled()
+    {
+        BombExplosionController fuse = new GameObject("fuse").AddComponent<BombExplosionController>();
+        fuse.m_immediatelyExplode = true;
+        fuse.enable();
+        Frames(1);
+        Assert.True(fuse.isReady());
+        fuse.disable();
+        fuse.enable();
+        Frames(1);
+        Assert.True(fuse.isReady());
     }
 }

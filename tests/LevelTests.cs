@@ -67,6 +67,14 @@ public class LevelTests : GameTest
         Assert.Equal(BombType.BOMB, BombManager.getInstance().m_currentBombType);
         Assert.Equal(Screen(Button("bomb")).y, Screen(frame.transform).y, 0);
         Assert.Contains("frame", Shown());
+
+        // A count set on a button shows that many charges.
+        BombButtonController.getInstance().setCount(ButtonType.DYNAMITE, 1);
+        Assert.Equal(1, Button("dynamite").getCurrentPoint());
+        // Leftover bombs turn into score; a menu button that is not a bomb's is passed over.
+        BombButtonController.getInstance().getMenu().m_buttons.Add(new MenuButton(GuiManager.getInstance().getElement("but_boom").m_buttonComponent));
+        BombButtonController.getInstance().enableGetScore();
+        Assert.True(BombButtonController.getInstance().isAddScore());
     }
 
     [Theory]

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -160,10 +161,61 @@ public class MainMenuTests : GameTest
     {
         Start();
         Frames(100);
+        // Held, Play grows to its limit and stays pressed.
+        Engine.SetMouse(new Vector3(512, 422, 0), true, false);
+        Frames(1);
+        Engine.SetMouse(new Vector3(512, 422, 0), false, false);
+        Frames(60);
+        Assert.True(GuiManager.getInstance().getElement("but_play").m_buttonComponent.isPressed());
         Program.Command("click 512 422");
         Assert.Equal(LevelSystem.State.LOAD_LOCATION_MENU, LevelSystem.getInstance().getState());
         Assert.Contains("text_loading  \"Loading...\"", Shown());
         Frames(20);
         Assert.Equal(Persistent.Location, Application.loadedLevelName);
+    }
+
+    [Fact]
+    public void TextsBuiltInTheFontsSharedMeshKeepEachOthersPlace()
+    {
+        Start();
+        Mesh mesh = FontManager.getInstance().getMeshFont("font_eng");
+        TextArea first = Shared("Play", TextArea.Align.LEFT);
+        Vector3[] built = mesh.vertices;
+        Shared("Options", TextArea.Align.CENTER);
+        // The centred text is centred on its own width.
+        Vector3[] options = mesh.vertices[built.Length..];
+        Assert.Equal(-options.Max(v => v.x), options.Min(v => v.x), 4);
+        Shared("Exit", TextArea.Align.RIGHT);
+        Assert.Equal(built, mesh.vertices[..built.Length]);
+
+        // Built again with another text, the area's old glyphs no longer show.
+        first.m_text = "Go";
+        first.init();
+        Assert.All(mesh.vertices[..built.Length], v => Assert.Equal(Vector3.zero, v));
+        Assert.Equal(6 * "PlayOptionsExitGo".Length, mesh.vertices.Length);
+    }
+
+    [Fact]
+    public void AnElementPopsInAndOutWithTheDefaultScaleAnimation()
+    {
+        Start();
+        GuiElement credits = GuiManager.getInstance().getElement("but_credits");
+        Vector3 rest = credits.transform.localScale;
+        credits.startAnimScale();
+        Frames(30);
+        Assert.Equal(GuiElement.ScaleState.UNACTIVE, credits.getScaleState());
+        Assert.Equal(rest, credits.transform.localScale);
+        credits.startAnimScale(false);
+        Frames(30);
+        Assert.False(credits.gameObject.active);
+    }
+
+    static TextArea Shared(string text, TextArea.Align align)
+    {
+        TextArea t = new GameObject(text).AddComponent<TextArea>();
+        t.m_text = text;
+        t.m_align = align;
+        t.init();
+        return t;
     }
 }

@@ -60,6 +60,8 @@ public class NavigationTests : GameTest
         Start("village_level_06");
         Do("click 512 525", 10);
         Do("click 922 77", 5);
+        // A press on BOOM while it is locked after the blast does not hold the GUI.
+        Do("click 922 77", 5);
         Do("click 963 707", 0);
         Assert.True(StateListener.getInstance().isPause());
         Assert.Equal(GuiElement.ScaleState.ACTIVE_POSITIVE, Element("menu_pause").getScaleState());
