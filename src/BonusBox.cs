@@ -154,7 +154,7 @@ public class BonusBox : MonoBehaviour {
 
 				case StateAnim.WAIT_DESTROY:
 					// The box is destroyed only after the break particles finish playing.
-					if (!m_particleController.m_isPlaying) {
+					if (!m_particleController || !m_particleController.m_isPlaying) {
 						BlockManager.getInstance ().m_bonusBoxes.Remove (this);
 						m_stateAnim = StateAnim.DESTROYED;
 						Destroy (gameObject);

@@ -42,7 +42,8 @@ public class TextArea : MonoBehaviour
 
     /// <summary>
     /// Font lookup runs on every call, but mesh setup and the initial text run only once. Repeated
-    /// calls rebuild, re-hide and rescale the same range again.
+    /// calls rebuild, re-hide and rescale the text again; in a shared mesh the old range is
+    /// collapsed.
     /// </summary>
     public void init() {
         m_guiManager = GuiManager.getInstance();
@@ -157,8 +158,8 @@ public class TextArea : MonoBehaviour
     }
 
     /// <summary>
-    /// Empty text returns without touching the mesh. Every later step indexes the area's first vertex, so at
-    /// least one character must have a frame.
+    /// Empty text returns without touching the mesh. Every later step indexes the area's first
+    /// vertex, so at least one character must have a frame.
     /// </summary>
     private void build()
     {
